@@ -1,0 +1,134 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace prilaLor.Radar
+{
+    /// <summary>
+    /// Fades a tapped button from its off image to its on image and back on the shared radar bitmap
+    /// over 800 ms.
+    /// </summary>
+    internal class ButtonAnimation
+    {
+        private const int m_TimerInterval = 50;
+
+        /// <summary>
+        /// 300 ms fade in, 200 ms full on, 300 ms fade out; these must add up to the show duration.
+        /// </summary>
+        private const int m_ButtonShow_Duration = 800;
+        private const int m_ButtonFullOn_Duration = 200;
+        private const int m_ButtonFadeInOut_Duration = 300;
+
+        private Timer m_AnimationTimer;
+
+        private readonly BitmapData m_bdOffState;
+        private readonly BitmapData m_bdOnState;
+        private readonly Rectangle m_ImageRect;
+
+        private readonly Bitmap m_MainBitmap;
+        private readonly RadarPictureBox m_Parent;
+        
+        private Rectangle m_ClickedButton;
+        private uint m_ButtonClickedTime;
+
+        public ButtonAnimation(RadarPictureBox parent, Bitmap bmDest, 
+            BitmapData bdOnState, BitmapData bdOffState, Rectangle rect)
+        {
+            m_Parent = parent;
+
+            m_MainBitmap = bmDest;
+            m_bdOffState = bdOffState;
+            m_bdOnState = bdOnState;
+            m_ImageRect = rect;
+
+            m_AnimationTimer = new Timer();
+            m_AnimationTimer.Interval = m_TimerInterval;
+            m_AnimationTimer.Enabled = false;
+            m_AnimationTimer.Tick += delegate(object sender, EventArgs e) { DrawClickedButton(); };
+        }
+
+        /// <summary>
+        /// True while the fade runs; RadarPictureBox ignores new button taps until then.
+        /// </summary>
+        public bool IsClicked { get { return m_AnimationTimer.Enabled; } }
+
+        public void ButtonClick(Rectangle rect)
+        {
+            m_ButtonClickedTime = DllFunctions.GetTickCount();
+            m_ClickedButton = rect;
+            m_AnimationTimer.Enabled = true;
+        }
+
+        public unsafe void DrawClickedButton()
+        {
+            if (!m_AnimationTimer.Enabled) { return; }
+
+            byte currOpacity = 0;
+
+            uint tickCount = DllFunctions.GetTickCount();
+
+            // Unsigned subtraction stays correct when the tick counter wraps.
+            uint timePassed = tickCount - m_ButtonClickedTime;
+            if (timePassed <= m_ButtonFadeInOut_Duration)
+            {
+                currOpacity = (byte)(((double)255) * timePassed / m_ButtonFadeInOut_Duration);
+            }
+            else if ((timePassed > m_ButtonFadeInOut_Duration) && (timePassed < (m_ButtonFadeInOut_Duration + m_ButtonFullOn_Duration)))
+            {
+                currOpacity = (byte)255;
+            }
+            else if ((timePassed >= (m_ButtonFadeInOut_Duration + m_ButtonFullOn_Duration)) && (timePassed < m_ButtonShow_Duration))
+            {
+                // Fade out: at 650 ms opacity is 255*150/300 = 127.
+                currOpacity = (byte)(((double)255) * (m_ButtonShow_Duration - timePassed) / m_ButtonFadeInOut_Duration);
+            }
+            else
+            {
+                currOpacity = 0;
+                // Last frame is drawn at opacity 0, restoring the off image before the timer
+                // stops.
+                m_AnimationTimer.Enabled = false;
+            }
+
+            BitmapData bdDest = m_MainBitmap.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+
+            for (int y = m_ClickedButton.Top; y < m_ClickedButton.Bottom; y++)
+            {
+                ushort* pOffMapPt = (ushort*)((short*)m_bdOffState.Scan0 + y * m_bdOffState.Width);
+                ushort* pOnMapPt = (ushort*)((short*)m_bdOnState.Scan0 + y * m_bdOnState.Width);
+                ushort* pDestPt = (ushort*)((short*)bdDest.Scan0 + y * bdDest.Width);
+
+                for (int x = m_ClickedButton.Left; x < m_ClickedButton.Right; x++)
+                {
+                    ushort clrOff = pOffMapPt[x];
+                    ushort clrOn = pOnMapPt[x];
+
+                    // The first 5 bits are named R but hold blue in RGB565; both images are split
+                    // the same way, so the blend result is unchanged.
+                    byte R1 = (byte)(clrOff & 0x1f);
+                    byte R2 = (byte)(clrOn & 0x1f);
+
+                    byte G1 = (byte)((clrOff >> 5) & 0x3f);
+                    byte G2 = (byte)((clrOn >> 5) & 0x3f);
+
+                    byte B1 = (byte)((clrOff >> 11) & 0x1f);
+                    byte B2 = (byte)((clrOn >> 11) & 0x1f);
+
+
+                    // Linear blend, opacity/256: at 127, a 0→31 channel gives 15.
+                    byte R = (byte)(((currOpacity * (R2 - R1)) >> 8) + R1);
+                    byte G = (byte)(((currOpacity * (G2 - G1)) >> 8) + G1);
+                    byte B = (byte)(((currOpacity * (B2 - B1)) >> 8) + B1);
+
+                    ushort res = (ushort)(R | (G << 5) | (B << 11));
+                    pDestPt[x] = res;
+                }
+            }
+
+            m_MainBitmap.UnlockBits(bdDest);
+
+            m_Parent.Invalidate();
+        }
+    }
+}
