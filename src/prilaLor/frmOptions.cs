@@ -3,6 +3,7 @@ namespace prilaLor {
     using System.Drawing;
     using System.Windows.Forms;
 	using prilaLor.Helpers;
+	using Platform.Device;
 
 	
 	/// <summary>
@@ -387,7 +388,7 @@ namespace prilaLor {
                 e.Cancel = false;
                 return;
             } else if (strKey.Length != 10 && strKey.Length != 26) {
-                Settings.ShowWarningMessageBox("WEP key should be 10 or 26 symbols long");
+                DeviceHelper.ShowWarning("WEP key should be 10 or 26 symbols long");
                 tbWepKey.SelectionStart = 0;
                 tbWepKey.SelectionLength = strKey.Length;
                 tbWepKey.Focus();

@@ -8,6 +8,7 @@ using Microsoft.WindowsCE.Forms;
 using prilaLor.Helpers;
 using prilaLor.Radar;
 using prilaLor.Resources;
+using Platform.Device;
 
 namespace prilaLor
 {
@@ -172,7 +173,7 @@ namespace prilaLor
 			InitializeComponent();
 			if (ProgramSettings.RegOptions.ActivationCode == "")
 			{
-				frmActivationCode frm = new frmActivationCode();
+				Screens.Activation.ActivationForm frm = new Screens.Activation.ActivationForm();
 				if (frm.ShowDialog() == DialogResult.Cancel || ProgramSettings.RegOptions.ActivationCode == "")
 				{
 					this.Close();
@@ -289,7 +290,7 @@ namespace prilaLor
 					+ ap.SSID + "'!", 
 					"Could not get internet access from the wireless access point '"
 					+ ap.SSID + "'!");
-				Settings.ShowWarningMessageBox("Can not connect to the internet...");
+				DeviceHelper.ShowWarning("Can not connect to the internet...");
 			}
 		}
 
@@ -410,7 +411,7 @@ namespace prilaLor
 
 		private void mnuClose_Click(object sender, System.EventArgs e)
 		{
-			if(Settings.ShowAskMessageBox("Do you want to close the program?") == DialogResult.No)
+			if(DeviceHelper.ShowYesNo("Do you want to close the program?") == DialogResult.No)
 				return;
 
 			StopRadar();
@@ -429,7 +430,7 @@ namespace prilaLor
 
 		private void mnuAbout_Click(object sender, System.EventArgs e)
 		{
-			frmAbout frm = new frmAbout();
+			Screens.Main.MainForm frm = new Screens.Main.MainForm();
 			this.m_CurrentActiveWindow = frm;
 			frm.ShowDialog();
 			this.m_CurrentActiveWindow = this;
@@ -465,7 +466,7 @@ namespace prilaLor
 			lblForScroll.Left = 0;
 			lblForScroll.Top = 0;
 
-			if (!Settings.IsSquareScreen && Settings.IsPortraitOrientation)// portrait orientation
+			if (!DeviceHelper.IsSquareScreen() && DeviceHelper.IsPortrait())// portrait orientation
 			{
 				picRadar.Top = 3;
 				picRadar.Left = (ClientRectangle.Width - picRadar.Width)/2;
@@ -515,7 +516,7 @@ namespace prilaLor
 				case ActivationStatus.NotActivated:
 					// Bad activation key
 					m_WiFi.Disconnect();
-					prilaLor.Helpers.Settings.ShowInfoMessageBox(
+					DeviceHelper.ShowInfo(
 						@"Registration key is wrong or has expired, please try again. If problem continues, please contact orders@vendor.example with full purchase details.");
 					Close();
 					break;

@@ -1,6 +1,7 @@
 namespace Platform.Device {
  using System;
  using System.Windows.Forms;
+ using prilaLor.Helpers;
 
     /// <summary>
     /// 应用程序全局协助者
@@ -26,17 +27,17 @@ namespace Platform.Device {
         /// 获取设备分辨率
         /// </summary>
         /// <returns>分辨率</returns>
-        public static ScreenLayout GetScreenLayout() {
+        public static ScreenResolution GetScreenLayout() {
             Screen scr = Screen.PrimaryScreen;
             if( (scr.Bounds.Width == 480 && scr.Bounds.Height == 640) || ( scr.Bounds.Width == 640 && scr.Bounds.Height == 480 ))
             {
-                return ScreenLayout.VGA;
+                return ScreenResolution.VGA;
             }
             if( (scr.Bounds.Width == 240 && scr.Bounds.Height == 320) || ( scr.Bounds.Width == 320 && scr.Bounds.Height == 240 ) || ( scr.Bounds.Width == 240 && scr.Bounds.Height == 240 ))
             {
-                return ScreenLayout.QVGA;
+                return ScreenResolution.QVGA;
             }
-            return ScreenLayout.HVGA;
+            return ScreenResolution.Other;
         }
         /// <summary>
         /// 判断是否竖屏
@@ -83,12 +84,12 @@ namespace Platform.Device {
         /// 返回操作系统的类型
         /// </summary>
         /// <returns>操作系统类型</returns>
-        public static OsFamily GetOsFamily()
+        public static OSVersion GetOsFamily()
         {
             switch( Environment.OSVersion.Version.Major ) {
-                case 4: return OsFamily.WinCE;
-                case 5: return OsFamily.WinCE5Default;
-                default: return OsFamily.WM;
+                case 4: return OSVersion.WM2003;
+                case 5: return OSVersion.WM2005;
+                default: return OSVersion.Other;
             }
         }
     }

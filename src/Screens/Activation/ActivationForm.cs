@@ -5,6 +5,7 @@ namespace Screens.Activation {
  using System.ComponentModel;
  using System.Windows.Forms;
  using Platform.Device;
+ using prilaLor.ProgramSettings;
 
     /// <summary>
     /// Summary description for ActivationForm.
@@ -103,10 +104,10 @@ namespace Screens.Activation {
             string strEnteredCode = this.codeTextBox.Text.Trim();
             if( strEnteredCode == "" ) {
                 DeviceHelper.ShowWarning( Base64Text.td("UABsAGUAYQBzAGUAIABlAG4AdABlAHIAIABzAG8AZgB0AHcAYQByAGUAIABhAGMAdABpAHYAYQB0AGkAbwBuACAAYwBvAGQAZQAhAA==") );
-            } else if( !AppSettings.kb( strEnteredCode ) ) {
+            } else if( !RegOptions.IsActivationCodeValid( strEnteredCode ) ) {
                 DeviceHelper.ShowWarning( Base64Text.td("UwBvAGYAdAB3AGEAcgBlACAAYQBjAHQAaQB2AGEAdABpAG8AbgAgAGMAbwBkAGUAIABpAHMAIABuAG8AdAAgAHYAYQBsAGkAZAAsACAAcABsAGUAYQBzAGUAIAB0AHIAeQAgAGEAZwBhAGkAbgAhAA==") );
             } else {
-                AppSettings.kd( strEnteredCode );
+                RegOptions.ActivationCode = strEnteredCode;
                 this.DialogResult = DialogResult.OK;
                 this.Close();
             }

@@ -5,6 +5,8 @@ namespace Screens.Main {
  using System.ComponentModel;
  using Microsoft.WindowsCE.Forms;
  using Platform.Device;
+ using prilaLor.Helpers;
+ using prilaLor.Resources;
     
     /// <summary>
     /// 关于程序
@@ -20,21 +22,21 @@ namespace Screens.Main {
 
             this.InitializeComponent();
             Bitmap image;
-            if (DeviceHelper.GetScreenLayout() == ScreenLayout.VGA) {
+            if (DeviceHelper.GetScreenLayout() == ScreenResolution.VGA) {
                 if (DeviceHelper.IsSquareScreen()) {
-                    image = AppAssets.lh();
+                    image = ResourcesManager.FenvarioBackground_240_240;
                 } else if (DeviceHelper.IsPortrait()) {
-                    image = AppAssets.li();
+                    image = ResourcesManager.FenvarioBackground_240_320;
                 } else {
-                    image = AppAssets.lk();
+                    image = ResourcesManager.FenvarioBackground_640_480;
                 }
             } else {
                 if (DeviceHelper.IsSquareScreen()) {
-                    image = AppAssets.lh();
+                    image = ResourcesManager.FenvarioBackground_240_240;
                 } else if (DeviceHelper.IsPortrait()) {
-                    image = AppAssets.li();
+                    image = ResourcesManager.FenvarioBackground_240_320;
                 } else {
-                    image = AppAssets.lj();
+                    image = ResourcesManager.FenvarioBackground_320_240;
                 }
             }
             this.pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;

@@ -5,6 +5,7 @@ namespace Screens.WirelessSettings {
  using System.ComponentModel;
  using System.Windows.Forms;
  using Platform.Device;
+ using prilaLor.ProgramSettings;
 
     /// <summary>
     /// Summary description for WirelessSettingsForm.
@@ -219,28 +220,28 @@ namespace Screens.WirelessSettings {
         #endregion
 
         private void WirelessSettingsForm_Load(object sender , EventArgs e) {
-            this.soundCheckBox.Checked = AppSettings.jp();
+            this.soundCheckBox.Checked = RegOptions.RadarSound;
 
-            if (AppSettings.jr() == "") {
+            if (RegOptions.WepKey == "") {
                 this.wepKeyTextBox.Text = Base64Text.td("VwBFAFAALQBrAGUAeQAgAG0AdQBzAHQAIABiAGUAIAAxADAAIABvAHIAIAAyADYAIABkAGkAZwBpAHQAcwA=");
             } else {
-                this.wepKeyTextBox.Text = AppSettings.jr();
+                this.wepKeyTextBox.Text = RegOptions.WepKey;
             }
 
             // Open browser
-            this.openBrowserCheckBox.Checked = AppSettings.jx( ConnectionOption.OpenBrowser );
-            this.openUrlTextBox.Text = AppSettings.jy( ConnectionOption.OpenBrowser );
+            this.openBrowserCheckBox.Checked = RegOptions.GetActionState( ActionWhenConnected.OpenWebPage );
+            this.openUrlTextBox.Text = RegOptions.GetActionValue( ActionWhenConnected.OpenWebPage );
             this.openBrowserCheckBox_CheckStateChanged( sender , e );
 
             // Send SMS to Course Master
-            this.sendSmsCheckBox.Checked = AppSettings.jx( ConnectionOption.SendSMSToCourseMaster );
+            this.sendSmsCheckBox.Checked = RegOptions.GetActionState( ActionWhenConnected.RunMailClient );
 
             // Send Mail to Course Master
-            this.sendMailCheckBox.Checked = AppSettings.jx( ConnectionOption.SendMailToCourseMaster );
+            this.sendMailCheckBox.Checked = RegOptions.GetActionState( ActionWhenConnected.OpenHotSpotsPage );
 
             // Run application
-            this.runAppCheckBox.Checked = AppSettings.jx( ConnectionOption.RunApplication );
-            this.appPathTextBox.Text = AppSettings.jy( ConnectionOption.RunApplication );
+            this.runAppCheckBox.Checked = RegOptions.GetActionState( ActionWhenConnected.RunApplication );
+            this.appPathTextBox.Text = RegOptions.GetActionValue( ActionWhenConnected.RunApplication );
             this.runAppCheckBox_CheckStateChanged( sender , e );
         }
         /// <summary>
@@ -253,14 +254,14 @@ namespace Screens.WirelessSettings {
         /// 保存结果并退出
         /// </summary>
         private void saveButton_Click(object sender , EventArgs e) {
-            AppSettings.jq( this.soundCheckBox.Checked );
+            RegOptions.RadarSound = this.soundCheckBox.Checked;
 
             if( this.wepKeyTextBox.Text == "" ) {
-                AppSettings.js( "" );
+                RegOptions.WepKey = "";
             } else if( this.wepKeyTextBox.Text == Base64Text.td("VwBFAFAALQBrAGUAeQAgAG0AdQBzAHQAIABiAGUAIAAxADAAIABvAHIAIAAyADYAIABkAGkAZwBpAHQAcwA=") ) {
-                AppSettings.js( "" );
+                RegOptions.WepKey = "";
             } else {
-                AppSettings.js( this.wepKeyTextBox.Text );
+                RegOptions.WepKey = this.wepKeyTextBox.Text;
             }
 
             if( this.runAppCheckBox.Checked ) {
@@ -271,16 +272,16 @@ namespace Screens.WirelessSettings {
             }
 
             // Open browser
-            AppSettings.jz( ConnectionOption.OpenBrowser , this.openBrowserCheckBox.Checked , this.openUrlTextBox.Text );
+            RegOptions.SaveAction( ActionWhenConnected.OpenWebPage , this.openBrowserCheckBox.Checked , this.openUrlTextBox.Text );
 
             // Send SMS to Course Master
-            AppSettings.jz( ConnectionOption.SendSMSToCourseMaster , this.sendSmsCheckBox.Checked , "" );
+            RegOptions.SaveAction( ActionWhenConnected.RunMailClient , this.sendSmsCheckBox.Checked , "" );
 
             // Send Mail to Course Master
-            AppSettings.jz( ConnectionOption.SendMailToCourseMaster , this.sendMailCheckBox.Checked , "" );
+            RegOptions.SaveAction( ActionWhenConnected.OpenHotSpotsPage , this.sendMailCheckBox.Checked , "" );
 
             // Run Application
-            AppSettings.jz( ConnectionOption.RunApplication , this.runAppCheckBox.Checked , this.appPathTextBox.Text );
+            RegOptions.SaveAction( ActionWhenConnected.RunApplication , this.runAppCheckBox.Checked , this.appPathTextBox.Text );
 
             this.Close();
         }
@@ -293,11 +294,11 @@ namespace Screens.WirelessSettings {
         }
 
         private void chooseAppButton_Click(object sender , EventArgs e) {
-            WepKeyGeneratorForm temp = new WepKeyGeneratorForm();
+            OpenFileDialog temp = new OpenFileDialog();
             if( DialogResult.Cancel == temp.ShowDialog() ) {
                 return;
             }
-            this.appPathTextBox.Text = temp.gw();
+            this.appPathTextBox.Text = temp.FileName;
         }
 
         private void WirelessSettingsForm_Paint(object sender , PaintEventArgs pa) {

@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using prilaLor.Resources;
 using prilaLor.WiFi;
 using prilaLor.Helpers;
+using Platform.Device;
 
 namespace prilaLor.Radar
 {
@@ -256,7 +257,7 @@ namespace prilaLor.Radar
                 {
                     // Only a Yes answer raises the request; on No the search goes on, so an
                     // overlapping later blip can still be offered.
-                    if (DialogResult.Yes == Settings.ShowAskMessageBox(apPoint.ToolTip +
+                    if (DialogResult.Yes == DeviceHelper.ShowYesNo(apPoint.ToolTip +
                         "\r\nDo you want to connect to this AP?"))
                     {
                         // Raises the delegate without a null check, so a handler has to be
@@ -351,7 +352,7 @@ namespace prilaLor.Radar
             
             // VGA screens show the image at double size; this shift is used for sizing and for
             // mapping taps.
-            this.m_ScaleCoef = (Settings.GetScreenResolution == ScreenResolution.VGA ? 1 : 0);
+            this.m_ScaleCoef = (DeviceHelper.GetScreenLayout() == ScreenResolution.VGA ? 1 : 0);
             this.Size = new Size(m_Radar.Width << m_ScaleCoef, m_Radar.Height << m_ScaleCoef);
 
             Image = m_RadarBackground;

@@ -38,7 +38,7 @@ namespace prilaLor.WiFi
 
 		public static bool ConnectToNdis()
 		{
-			Helpers.Settings.GetOSVersion();            
+			Platform.Device.DeviceHelper.GetOsFamily();            
 			return DllFunctions.ConnectToAdapter();
 		}
 		public static bool DisconnectFromNdis()		
