@@ -11,8 +11,13 @@ namespace prilaLor
         [MTAThread]
         static void Main()
         {
-            // Opens the radar form and runs its message loop until the form closes.
-            Application.Run(new prilaLor.frmRadar());
+            // Opens the radar form and runs its message loop until the form closes; a form that
+            // closed itself already (activation cancelled) ends the program.
+            frmRadar frm = new prilaLor.frmRadar();
+            if (!frm.IsDisposed)
+            {
+                Application.Run(frm);
+            }
         }
     }
 }

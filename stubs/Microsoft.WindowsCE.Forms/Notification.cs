@@ -78,7 +78,7 @@ namespace Microsoft.WindowsCE.Forms
 		private void Fill()
 		{
 			m_Window.SuspendLayout();
-			m_Window.Controls.Clear();
+			while (m_Window.Controls.Count > 0) { m_Window.Controls[0].Dispose(); }
 			m_Window.Text = Caption;
 
 			Label message = new Label();

@@ -91,37 +91,36 @@ namespace prilaLor.Radar
                 m_AnimationTimer.Enabled = false;
             }
 
-            BitmapData bdDest = m_MainBitmap.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+            BitmapData bdDest = m_MainBitmap.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
 
             for (int y = m_ClickedButton.Top; y < m_ClickedButton.Bottom; y++)
             {
-                ushort* pOffMapPt = (ushort*)((short*)m_bdOffState.Scan0 + y * m_bdOffState.Width);
-                ushort* pOnMapPt = (ushort*)((short*)m_bdOnState.Scan0 + y * m_bdOnState.Width);
-                ushort* pDestPt = (ushort*)((short*)bdDest.Scan0 + y * bdDest.Width);
+                uint* pOffMapPt = (uint*)((int*)m_bdOffState.Scan0 + y * m_bdOffState.Width);
+                uint* pOnMapPt = (uint*)((int*)m_bdOnState.Scan0 + y * m_bdOnState.Width);
+                uint* pDestPt = (uint*)((int*)bdDest.Scan0 + y * bdDest.Width);
 
                 for (int x = m_ClickedButton.Left; x < m_ClickedButton.Right; x++)
                 {
-                    ushort clrOff = pOffMapPt[x];
-                    ushort clrOn = pOnMapPt[x];
+                    uint clrOff = pOffMapPt[x];
+                    uint clrOn = pOnMapPt[x];
 
-                    // The first 5 bits are named R but hold blue in RGB565; both images are split
-                    // the same way, so the blend result is unchanged.
-                    byte R1 = (byte)(clrOff & 0x1f);
-                    byte R2 = (byte)(clrOn & 0x1f);
+                    // 8 bits a channel: blue in the low byte, then green, then red.
+                    byte B1 = (byte)(clrOff & 0xff);
+                    byte B2 = (byte)(clrOn & 0xff);
 
-                    byte G1 = (byte)((clrOff >> 5) & 0x3f);
-                    byte G2 = (byte)((clrOn >> 5) & 0x3f);
+                    byte G1 = (byte)((clrOff >> 8) & 0xff);
+                    byte G2 = (byte)((clrOn >> 8) & 0xff);
 
-                    byte B1 = (byte)((clrOff >> 11) & 0x1f);
-                    byte B2 = (byte)((clrOn >> 11) & 0x1f);
+                    byte R1 = (byte)((clrOff >> 16) & 0xff);
+                    byte R2 = (byte)((clrOn >> 16) & 0xff);
 
 
-                    // Linear blend, opacity/256: at 127, a 0→31 channel gives 15.
+                    // Linear blend, opacity/256: at 127, a 0→255 channel gives 126.
                     byte R = (byte)(((currOpacity * (R2 - R1)) >> 8) + R1);
                     byte G = (byte)(((currOpacity * (G2 - G1)) >> 8) + G1);
                     byte B = (byte)(((currOpacity * (B2 - B1)) >> 8) + B1);
 
-                    ushort res = (ushort)(R | (G << 5) | (B << 11));
+                    uint res = 0xff000000 | ((uint)R << 16) | ((uint)G << 8) | B;
                     pDestPt[x] = res;
                 }
             }

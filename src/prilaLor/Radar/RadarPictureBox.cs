@@ -11,7 +11,7 @@ using Platform.Device;
 namespace prilaLor.Radar
 {
     /// <summary>
-    /// Picture box that draws the radar sweep and access point blips into a 16-bit RGB565 bitmap
+    /// Picture box that draws the radar sweep and access point blips into a 32-bit RGB bitmap
     /// and handles taps on the blips and on the drawn buttons.
     /// </summary>
     public class RadarPictureBox : PictureBox
@@ -195,7 +195,7 @@ namespace prilaLor.Radar
         
         
         /// <summary>
-        /// Writes straight into the locked RGB565 buffer; blip bounds must lie inside the image,
+        /// Writes straight into the locked 32-bit RGB buffer; blip bounds must lie inside the image,
         /// because nothing here clips them.
         /// </summary>
         private unsafe void DrawAPPoints(BitmapData bdDest, int ScanLineAngle)
@@ -220,14 +220,14 @@ namespace prilaLor.Radar
                 byte G = (byte)(((((int)col) * ((int)apPoint.PointColor.G)) >> 8));
                 byte R = (byte)(((((int)col) * ((int)apPoint.PointColor.R)) >> 8));
                 
-                // Packs to RGB565, keeping the top 5 bits of red, 6 of green and 5 of blue.
-                ushort clr = (ushort)(((int)(R & 0xf8) << 8) | ((int)(G & 0xfc) << 3) | (((int)B) >> 3));
+                // Packs to 32-bit RGB: blue in the low byte, then green, then red, and an opaque alpha.
+                uint clr = 0xff000000 | ((uint)R << 16) | ((uint)G << 8) | B;
                 
                 for (int y = 0; y < apPoint.Bounds.Height; ++y)
                 {
-                    // Row offset uses Width in 16-bit pixels, assuming the stride equals Width*2
+                    // Row offset uses Width in 32-bit pixels, assuming the stride equals Width*4
                     // with no padding.
-                    ushort* pDest = (ushort*)((short*)bdDest.Scan0 +
+                    uint* pDest = (uint*)((int*)bdDest.Scan0 +
                         (apPoint.Bounds.Top + y) * bdDest.Width +
                         apPoint.Bounds.Left);
                                         
@@ -345,8 +345,8 @@ namespace prilaLor.Radar
             m_ImageRect = new Rectangle(0, 0, m_RadarBackground.Width, m_RadarBackground.Height);
             // Both source images stay locked for the control's lifetime so the fader and
             // ButtonAnimation can read their pixels at any time.
-            m_bdRadarBackground = m_RadarBackground.LockBits(m_ImageRect, ImageLockMode.ReadOnly, PixelFormat.Format16bppRgb565);
-            m_bdRadarForeground = m_RadarForeground.LockBits(m_ImageRect, ImageLockMode.ReadOnly, PixelFormat.Format16bppRgb565);
+            m_bdRadarBackground = m_RadarBackground.LockBits(m_ImageRect, ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
+            m_bdRadarForeground = m_RadarForeground.LockBits(m_ImageRect, ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
 
             m_Radar = new Bitmap(m_RadarBackground);
             
@@ -388,22 +388,22 @@ namespace prilaLor.Radar
 
         public unsafe void SetBackgoundColor(Color clr)
         {
-            BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+            BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
 
-            // The scope area is left out; only pure-white (0xffff) pixels outside it get
+            // The scope area is left out; only pure-white (0xffffffff) pixels outside it get
             // recoloured.
             Rectangle rectErase = new Rectangle(8, 8, 153, 153);
-            ushort erase = (ushort)(((int)(clr.R & 0xf8) << 8) | ((int)(clr.G & 0xfc) << 3) | (((int)clr.B) >> 3));
+            uint erase = 0xff000000 | ((uint)clr.R << 16) | ((uint)clr.G << 8) | clr.B;
 
             for (int y = 0; y < m_ImageRect.Height; ++y)
             {
-                ushort* pDest = (ushort*)((short*)bdDest.Scan0 + y * m_ImageRect.Width);
+                uint* pDest = (uint*)((int*)bdDest.Scan0 + y * m_ImageRect.Width);
                 
                 for (int x = 0; x < m_ImageRect.Width; ++x)
                 {
                     if (rectErase.Contains(x, y)) { continue; }
 
-                    if (pDest[x] == 0xffff)
+                    if (pDest[x] == 0xffffffff)
                         pDest[x] = erase;
                 }
             }
@@ -413,18 +413,18 @@ namespace prilaLor.Radar
 
         public unsafe void SetBackgoundBitmap(Bitmap bm)
         {
-            BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
-            BitmapData bdImage = bm.LockBits(new Rectangle(0, 0, bm.Width, bm.Height), ImageLockMode.ReadOnly, PixelFormat.Format16bppRgb565);
+            BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
+            BitmapData bdImage = bm.LockBits(new Rectangle(0, 0, bm.Width, bm.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
 
             Rectangle rectErase = new Rectangle(8, 8, 153, 153);
             
             for (int y = 0; y < m_ImageRect.Height; ++y)
             {
-                ushort* pDest = (ushort*)((short*)bdDest.Scan0 + y * m_ImageRect.Width);
-                ushort* pBackSrc = (ushort*)((short*)m_bdRadarBackground.Scan0 + y * m_ImageRect.Width);
+                uint* pDest = (uint*)((int*)bdDest.Scan0 + y * m_ImageRect.Width);
+                uint* pBackSrc = (uint*)((int*)m_bdRadarBackground.Scan0 + y * m_ImageRect.Width);
                 // Reads the screen-sized bitmap at this control's position, stepping by the scale
                 // factor so every second source pixel is taken on VGA.
-                ushort* pSrc = (ushort*)((short*)bdImage.Scan0 + ((this.Top + y) << m_ScaleCoef) * bm.Width + this.Left);
+                uint* pSrc = (uint*)((int*)bdImage.Scan0 + ((this.Top + y) << m_ScaleCoef) * bm.Width + this.Left);
                 
                 for (int x = 0; x < m_ImageRect.Width; ++x)
                 {
@@ -432,8 +432,8 @@ namespace prilaLor.Radar
 
                     // Decides by the original background rather than the current image, so the
                     // same border pixels are replaced each time.
-                    if (pBackSrc[x] == 0xffff)
-                        pDest[x] = pSrc[x << m_ScaleCoef];
+                    if (pBackSrc[x] == 0xffffffff)
+                        pDest[x] = pSrc[x << m_ScaleCoef] | 0xff000000;
                 }
             }
 
@@ -450,7 +450,7 @@ namespace prilaLor.Radar
 
         public void UpdateImage(int ScanLineAngle)
         {
-            BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+            BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
 
             // The native routine renders the sweep frame into the buffer first; blips are drawn on
             // top, so the order matters.

@@ -72,8 +72,8 @@ namespace prilaLor.WiFi
             CancelActivity();
             lock (m_CurrentStatusLock)
             {
-                m_AsyncHelper.StartScanForAPs();
                 m_CurrentStatus = CurrentStatus.ScanningForAPs;
+                m_AsyncHelper.StartScanForAPs();
             }
         }
         internal void OnAsyncScanCompleted(List<AccessPoint> lstAPs)
@@ -98,11 +98,11 @@ namespace prilaLor.WiFi
             {
                 // Both branches are the same: the encryption flag and key are read inside the
                 // worker.
+                m_CurrentStatus = CurrentStatus.ConnectingToAP;
                 if (ap.IsEncrypted)
                 { m_AsyncHelper.ConnectToAP(ap); }
                 else
                 { m_AsyncHelper.ConnectToAP(ap); }
-                m_CurrentStatus = CurrentStatus.ConnectingToAP;
             }
         }
         internal void OnAsyncConnectedToAP(AccessPoint ap, bool bRes)
@@ -123,8 +123,8 @@ namespace prilaLor.WiFi
             CancelActivity();
             lock (m_CurrentStatusLock)
             {
-                m_AsyncHelper.GetIPAddress(ap);
                 m_CurrentStatus = CurrentStatus.RenewingIPAddress;
+                m_AsyncHelper.GetIPAddress(ap);
             }
         }
         public void OnAsyncGetIPAddress(AccessPoint ap, bool bSuccess)
