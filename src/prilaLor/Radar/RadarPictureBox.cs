@@ -149,8 +149,7 @@ namespace prilaLor.Radar
 
 
         /// <summary>
-        /// Places each access point at a random free slot; an access point whose random slot is
-        /// already taken is skipped, not retried, so fewer blips than networks can appear.
+        /// Places each access point at a random free slot; a slot already taken is drawn again.
         /// </summary>
         public void LoadAPsList(List<AccessPoint> APs)
         {
@@ -160,7 +159,7 @@ namespace prilaLor.Radar
             foreach (AccessPoint ap in APs)
             {
                 int indx = rnd.Next(0, lstAvailPoints.Count);
-                if (alreadySetIndexes.Contains(indx)) { continue; }
+                while (alreadySetIndexes.Contains(indx)) { indx = rnd.Next(0, lstAvailPoints.Count); }
 
                 Point pt = lstAvailPoints[indx];
                 int x = pt.X;
