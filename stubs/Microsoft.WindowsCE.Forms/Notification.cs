@@ -93,7 +93,8 @@ namespace Microsoft.WindowsCE.Forms
 				Button button = new Button();
 				button.Text = Attribute(input.Value, "value");
 				button.SetBounds(left, 68, 90, 24);
-				button.Click += delegate(object sender, EventArgs e) { Respond(response); };
+				// Answered after the click is over, as the answer may rebuild the buttons.
+				button.Click += delegate(object sender, EventArgs e) { m_Window.BeginInvoke(new MethodInvoker(delegate { Respond(response); })); };
 				m_Window.Controls.Add(button);
 				left += 94;
 			}
