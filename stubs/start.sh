@@ -7,6 +7,7 @@ top=$(cd "$(dirname "$0")/.." && pwd)
 python3 "$top/stubs/licence/licence_server.py" 8765 & licence=$!
 trap 'kill $licence 2>/dev/null' EXIT
 export http_proxy=http://127.0.0.1:8765 FENDEVIO_APS="${FENDEVIO_APS:-$top/stubs/fendevio/aps.txt}" PATH="$top/stubs:$PATH"
+[ -d /dev/snd ] || export ALSA_CONFIG_PATH="$top/stubs/alsa/asound.conf"
 exe="$top/src/prilaLor/bin/Debug/net48/prilaLor.exe"
 if [ -n "${DISPLAY:-}" ]; then
 	mono "$exe"
