@@ -13,12 +13,7 @@ namespace prilaLor.Resources
 		public Sound(Stream stream)
 		{
 			MemoryStream wav = new MemoryStream();
-			byte[] buffer = new byte[4096];
-			int read;
-			while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
-			{
-				wav.Write(buffer, 0, read);
-			}
+			stream.CopyTo(wav);
 			wav.Position = 0;
 			m_Player = new SoundPlayer(wav);
 			m_Player.Load();
