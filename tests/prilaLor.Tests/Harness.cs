@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -59,6 +60,16 @@ namespace prilaLor.Tests
 			return target.GetType().GetMethod(method, Any).Invoke(target, args);
 		}
 
+		/// <summary>The first shown window of the given type, or null.</summary>
+		public static Form OpenForm(string typeName)
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form.GetType().Name == typeName && form.Visible) { return form; }
+			}
+			return null;
+		}
+
 		/// <summary>A tap as the device reports it: the picture box reacts to the finger's move.</summary>
 		public static void Tap(Control control, int x, int y)
 		{
@@ -83,24 +94,17 @@ namespace prilaLor.Tests
 
 		private void AnswerOpenBox()
 		{
-			foreach (Form form in new List<Form>(OpenForms()))
+			Form box = Ui.OpenForm("MessageBoxForm");
+			if (box == null) { return; }
+			foreach (Button button in Ui.Get<Button[]>(box, "buttons"))
 			{
-				if (form.GetType().Name != "MessageBoxForm" || !form.Visible) { continue; }
-				foreach (Button button in Ui.Get<Button[]>(form, "buttons"))
+				if (button != null && (button.Text == Answer.ToString() || button.Text == "OK"))
 				{
-					if (button != null && (button.Text == Answer.ToString() || button.Text == "OK"))
-					{
-						Texts.Add(Ui.Get<string>(form, "msgbox_text"));
-						button.PerformClick();
-						return;
-					}
+					Texts.Add(Ui.Get<string>(box, "msgbox_text"));
+					button.PerformClick();
+					return;
 				}
 			}
-		}
-
-		public static IEnumerable<Form> OpenForms()
-		{
-			foreach (Form form in Application.OpenForms) { yield return form; }
 		}
 
 		public void Dispose() { m_Timer.Dispose(); }
@@ -148,7 +152,7 @@ namespace prilaLor.Tests
 			// Lets the activation check that follows a connection finish before its window goes.
 			if (Logged("You're online!")) { Ui.Pump(1000); }
 			Boxes.Dispose();
-			foreach (Form form in new List<Form>(MessageBoxes.OpenForms())) { form.Dispose(); }
+			foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>())) { form.Dispose(); }
 			Ui.Get<WiFiAdapter>(Form, "m_WiFi").CancelActivity();
 			Ui.Get<Microsoft.WindowsCE.Forms.Notification>(Form, "m_Notification").Dispose();
 			Form.Dispose();

@@ -39,8 +39,7 @@ namespace prilaLor.Tests
 				driver.Interval = 200;
 				driver.Tick += delegate
 				{
-					Screens.Activation.ActivationForm form = null;
-					foreach (Form open in MessageBoxes.OpenForms()) { form = (open as Screens.Activation.ActivationForm) ?? form; }
+					Form form = Ui.OpenForm("ActivationForm");
 					if (busy || form == null) { return; }
 					busy = true;
 					Ui.Get<TextBox>(form, "codeTextBox").Text = step == 0 ? "" : "REFUSED-CODE";
@@ -199,12 +198,10 @@ namespace prilaLor.Tests
 				driver.Interval = 200;
 				driver.Tick += delegate
 				{
-					foreach (Form open in new List<Form>(MessageBoxes.OpenForms()))
-					{
-						if (!(open is Screens.Main.MainForm)) { continue; }
-						shown = Ui.Get<PictureBox>(open, "pictureBox").Image.Size;
-						Ui.Get<Button>(open, "closeButton").PerformClick();
-					}
+					Form about = Ui.OpenForm("MainForm");
+					if (about == null) { return; }
+					shown = Ui.Get<PictureBox>(about, "pictureBox").Image.Size;
+					Ui.Get<Button>(about, "closeButton").PerformClick();
 				};
 				driver.Start();
 				Ui.Call(radar.Form, "mnuAbout_Click", radar.Form, EventArgs.Empty);
@@ -231,13 +228,9 @@ namespace prilaLor.Tests
 
 		private static Button BubbleButton(string text)
 		{
-			foreach (Form open in MessageBoxes.OpenForms())
+			foreach (Control control in Ui.OpenForm("BubbleWindow").Controls)
 			{
-				if (open.GetType().Name != "BubbleWindow") { continue; }
-				foreach (Control control in open.Controls)
-				{
-					if (control is Button && control.Text == text) { return (Button)control; }
-				}
+				if (control is Button && control.Text == text) { return (Button)control; }
 			}
 			throw new InvalidOperationException("no bubble button " + text);
 		}
