@@ -63,6 +63,31 @@ namespace prilaLor.Tests
 		}
 
 		[Fact]
+		public void TappedBlip_AnsweredNoAfterARescanChangedTheList_GoesOn()
+		{
+			using (RadarPictureBox radar = new RadarPictureBox())
+			using (System.Windows.Forms.Timer rescan = new System.Windows.Forms.Timer())
+			{
+				MessageBoxes boxes = null;
+				radar.OnAPConnectionRequest = delegate { Assert.True(false, "No was answered"); };
+				radar.LoadAPsList(new List<AccessPoint> { AP("office", -50, true) });
+				APPoint blip = Ui.Get<List<APPoint>>(radar, "m_APPoints")[0];
+				rescan.Interval = 200;
+				rescan.Tick += delegate
+				{
+					if (boxes != null || Ui.OpenForm("MessageBoxForm") == null) { return; }
+					radar.ClearAPs();
+					radar.LoadAPsList(new List<AccessPoint> { AP("office", -50, true), AP("lab", -66, true) });
+					boxes = new MessageBoxes(System.Windows.Forms.DialogResult.No);
+				};
+				rescan.Start();
+				Ui.Tap(radar, blip.Bounds.X + 2, blip.Bounds.Y + 2);
+				boxes.Dispose();
+				Assert.Equal(2, Ui.Get<List<APPoint>>(radar, "m_APPoints").Count);
+			}
+		}
+
+		[Fact]
 		public void Sweep_BlipBrightnessFollowsTheScanAngle()
 		{
 			using (RadarPictureBox radar = new RadarPictureBox())

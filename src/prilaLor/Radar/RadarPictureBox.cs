@@ -250,7 +250,7 @@ namespace prilaLor.Radar
             x >>= m_ScaleCoef;
             y >>= m_ScaleCoef;
 
-            foreach (APPoint apPoint in m_APPoints)
+            foreach (APPoint apPoint in m_APPoints.ToArray())
             {
                 if (apPoint.Bounds.Contains(x, y))
                 {
