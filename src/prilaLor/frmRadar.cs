@@ -161,6 +161,7 @@ namespace prilaLor
 			if(e.Response == "ShowRadar")
 			{
 				m_CurrentActiveWindow.Show();
+				m_CurrentActiveWindow.Activate();
 			}
 			else if(e.Response == "Options")
 			{
