@@ -69,7 +69,7 @@ namespace prilaLor.Tests
 			using (System.Windows.Forms.Timer rescan = new System.Windows.Forms.Timer())
 			{
 				MessageBoxes boxes = null;
-				radar.OnAPConnectionRequest = delegate { Assert.True(false, "No was answered"); };
+				radar.OnAPConnectionRequest = delegate { Assert.Fail("No was answered"); };
 				radar.LoadAPsList(new List<AccessPoint> { AP("office", -50, true) });
 				APPoint blip = Ui.Get<List<APPoint>>(radar, "m_APPoints")[0];
 				rescan.Interval = 200;
