@@ -347,6 +347,13 @@ namespace prilaLor
 				sInfo.Arguments = ProgramSettings.RegOptions.GetActionValue(ProgramSettings.ActionWhenConnected.OpenWebPage);
 				System.Diagnostics.Process.Start(sInfo);    
 			}
+
+			if(ProgramSettings.RegOptions.GetActionState(ProgramSettings.ActionWhenConnected.RunApplication) == true)
+			{
+				System.Diagnostics.ProcessStartInfo sInfo = new System.Diagnostics.ProcessStartInfo();
+				sInfo.FileName = ProgramSettings.RegOptions.GetActionValue(ProgramSettings.ActionWhenConnected.RunApplication);
+				System.Diagnostics.Process.Start(sInfo);
+			}
 		}
 
 		private void StopRadar()

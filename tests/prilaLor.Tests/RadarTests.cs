@@ -161,18 +161,23 @@ namespace prilaLor.Tests
 		}
 
 		[Fact]
-		public void SuccessfulConnection_OpensTheStoredPageInTheBrowser()
+		public void SuccessfulConnection_OpensTheStoredPageInTheBrowser_AndRunsTheChosenApplication()
 		{
 			string log = Path.GetTempFileName();
+			string app = Path.GetTempFileName();
+			File.WriteAllText(app, "#!/bin/sh\necho chosen application ran >> " + log + "\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + app).WaitForExit();
 			Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
 			Environment.SetEnvironmentVariable("PATH", Path.Combine(Ui.Repo, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
 			RegOptions.SaveAction(ActionWhenConnected.OpenWebPage, true, "http://start.example/");
+			RegOptions.SaveAction(ActionWhenConnected.RunApplication, true, app);
 			using (RadarSession radar = new RadarSession("Cafe,-50,\n"))
 			{
 				radar.WaitForStatus("You're online!");
-				Ui.PumpUntil(delegate { return File.ReadAllText(log).Contains("http://start.example/"); });
+				Ui.PumpUntil(delegate { return File.ReadAllText(log).Contains("http://start.example/") && File.ReadAllText(log).Contains("chosen application ran"); });
 			}
 			File.Delete(log);
+			File.Delete(app);
 		}
 
 		[Fact]
