@@ -500,7 +500,7 @@ namespace prilaLor
 
 			ResumeLayout();
 		}
-		enum ActivationStatus
+		internal enum ActivationStatus
 		{
 			NotActivated,
 			CanNotConnect,
@@ -544,7 +544,7 @@ namespace prilaLor
 			this.BeginInvoke(d,new object[] {res});
 		}
 
-		private ActivationStatus SendActivationRequest(string url)
+		internal static ActivationStatus SendActivationRequest(string url)
 		{
 			System.Net.WebRequest myReq;
 			myReq=System.Net.WebRequest.Create(url);

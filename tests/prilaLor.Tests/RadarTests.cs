@@ -174,7 +174,11 @@ namespace prilaLor.Tests
 			using (RadarSession radar = new RadarSession("Cafe,-50,\n"))
 			{
 				radar.WaitForStatus("You're online!");
-				Ui.PumpUntil(delegate { return File.ReadAllText(log).Contains("http://start.example/") && File.ReadAllText(log).Contains("chosen application ran"); });
+				Ui.PumpUntil(delegate
+				{
+					string opened = File.ReadAllText(log);
+					return opened.Contains("http://start.example/") && opened.Contains("chosen application ran");
+				});
 			}
 			File.Delete(log);
 			File.Delete(app);

@@ -48,25 +48,13 @@ namespace prilaLor.ProgramSettings
         }
 
         /// <summary>
-        /// Asks the licence server about the entered code, as frmRadar's activation check does: the
-        /// code is valid only where the answer contains "StatCounter"; any failure makes it invalid.
+        /// Asks the licence server about the entered code with frmRadar's activation request: the code
+        /// is valid only where the server answers that it is activated.
         /// </summary>
         public static bool IsActivationCodeValid(string code)
         {
-            try
-            {
-                System.Net.WebRequest request = System.Net.WebRequest.Create(
-                    @"http://www.activation.example/easywifiradar/ppc/" + code + @".html");
-                using (System.Net.WebResponse response = request.GetResponse())
-                using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream()))
-                {
-                    return reader.ReadToEnd().IndexOf("StatCounter") >= 0;
-                }
-            }
-            catch (System.Exception)
-            {
-                return false;
-            }
+            return frmRadar.SendActivationRequest(@"http://www.activation.example/easywifiradar/ppc/" +
+                code + @".html") == frmRadar.ActivationStatus.Activated;
         }
     }
 }
