@@ -60,6 +60,12 @@ namespace prilaLor.Tests
 			return target.GetType().GetMethod(method, Any).Invoke(target, args);
 		}
 
+		/// <summary>Types the text into the box as the keyboard does, one character message at a time.</summary>
+		public static void Type(TextBox box, string text)
+		{
+			foreach (char c in text) { Call(box, "WndProc", Message.Create(box.Handle, 0x102, (IntPtr)c, IntPtr.Zero)); }
+		}
+
 		/// <summary>The first shown window of the given type, or null.</summary>
 		public static Form OpenForm(string typeName)
 		{

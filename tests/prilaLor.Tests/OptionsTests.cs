@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using prilaLor.ProgramSettings;
+using Screens.WirelessSettings;
 using Xunit;
 
 namespace prilaLor.Tests
@@ -9,6 +10,8 @@ namespace prilaLor.Tests
 	public class OptionsTests
 	{
 		private const string Prompt = "WEP-key must be 10 or 26 digits";
+		private const string LongUrl = "http://www.hotspot-directory.example/city/center";
+		private const string LongPath = "/usr/local/bin/hotspot-mail-client";
 
 		[Fact]
 		public void Options_LoadWhatIsStored_AndSaveWhatIsEntered()
@@ -77,6 +80,39 @@ namespace prilaLor.Tests
 					Ui.Get<Button>(form, "btnSave").PerformClick();
 				}
 				Assert.Equal("", RegOptions.WepKey);
+			}
+			finally
+			{
+				Registry.CurrentUser.DeleteSubKeyTree(@"Software\prilaLor", false);
+			}
+		}
+
+		[Fact]
+		public void WirelessSettings_SaveNothingWhileRunApplicationHasNoPath_AndSaveLongTypedAddresses()
+		{
+			RegOptions.RadarSound = true;
+			try
+			{
+				using (MessageBoxes boxes = new MessageBoxes(DialogResult.OK))
+				using (WirelessSettingsForm form = new WirelessSettingsForm())
+				{
+					form.Show();
+					Ui.Get<CheckBox>(form, "soundCheckBox").Checked = false;
+					Ui.Get<CheckBox>(form, "runAppCheckBox").Checked = true;
+					Ui.Get<Button>(form, "saveButton").PerformClick();
+					Assert.Single(boxes.Texts);
+					Assert.False(form.IsDisposed);
+					Assert.True(RegOptions.RadarSound);
+
+					Ui.Type(Ui.Get<TextBox>(form, "appPathTextBox"), LongPath);
+					Ui.Get<CheckBox>(form, "openBrowserCheckBox").Checked = true;
+					Ui.Type(Ui.Get<TextBox>(form, "openUrlTextBox"), LongUrl);
+					Ui.Get<Button>(form, "saveButton").PerformClick();
+					Assert.True(form.IsDisposed);
+				}
+				Assert.False(RegOptions.RadarSound);
+				Assert.Equal(LongUrl, RegOptions.GetActionValue(ActionWhenConnected.OpenWebPage));
+				Assert.Equal(LongPath, RegOptions.GetActionValue(ActionWhenConnected.RunApplication));
 			}
 			finally
 			{

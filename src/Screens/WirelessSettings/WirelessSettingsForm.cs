@@ -105,7 +105,7 @@ namespace Screens.WirelessSettings {
 
             this.openUrlTextBox = new TextBox();
             this.openUrlTextBox.Location = new System.Drawing.Point(46, 110);
-            this.openUrlTextBox.MaxLength = 26;
+            this.openUrlTextBox.MaxLength = 32767;
             this.openUrlTextBox.Name = Base64Text.td("dABiAE8AcABlAG4AVQBSAEwA");
             this.openUrlTextBox.Size = new System.Drawing.Size(175, 21);
             this.openUrlTextBox.TabIndex = 8;
@@ -132,7 +132,7 @@ namespace Screens.WirelessSettings {
 
             this.appPathTextBox = new TextBox();
             this.appPathTextBox.Location = new System.Drawing.Point(46, 210);
-            this.appPathTextBox.MaxLength = 26;
+            this.appPathTextBox.MaxLength = 32767;
             this.appPathTextBox.Name = Base64Text.td("dABiAFUAcwBlAHIAQQBwAHAA");
             this.appPathTextBox.Size = new System.Drawing.Size(153, 21);
             this.appPathTextBox.TabIndex = 12;
@@ -254,6 +254,13 @@ namespace Screens.WirelessSettings {
         /// 保存结果并退出
         /// </summary>
         private void saveButton_Click(object sender , EventArgs e) {
+            if( this.runAppCheckBox.Checked ) {
+                if( this.appPathTextBox.Text.Trim() == "" ) {
+                    DeviceHelper.ShowWarning( Base64Text.td("UABsAGUAYQBzAGUAIABzAGUAbABlAGMAdAAgAGEAbgAgAGEAcABwAGwAaQBjAGEAdABpAG8AbgAgAHQAbwAgAHIAdQBuACAAbwByACAAcgBlAG0AbwB2AGUAIAAiAFIAdQBuACAAYQBwAHAAbABpAGMAYQB0AGkAbwBuACIAIABmAGwAYQBnACEA") );
+                    return;
+                }
+            }
+
             RegOptions.RadarSound = this.soundCheckBox.Checked;
 
             if( this.wepKeyTextBox.Text == "" ) {
@@ -262,13 +269,6 @@ namespace Screens.WirelessSettings {
                 RegOptions.WepKey = "";
             } else {
                 RegOptions.WepKey = this.wepKeyTextBox.Text;
-            }
-
-            if( this.runAppCheckBox.Checked ) {
-                if( this.appPathTextBox.Text.Trim() == "" ) {
-                    DeviceHelper.ShowWarning( Base64Text.td("UABsAGUAYQBzAGUAIABzAGUAbABlAGMAdAAgAGEAbgAgAGEAcABwAGwAaQBjAGEAdABpAG8AbgAgAHQAbwAgAHIAdQBuACAAbwByACAAcgBlAG0AbwB2AGUAIAAiAFIAdQBuACAAYQBwAHAAbABpAGMAYQB0AGkAbwBuACIAIABmAGwAYQBnACEA") );
-                    return;
-                }
             }
 
             // Open browser
@@ -294,11 +294,12 @@ namespace Screens.WirelessSettings {
         }
 
         private void chooseAppButton_Click(object sender , EventArgs e) {
-            OpenFileDialog temp = new OpenFileDialog();
-            if( DialogResult.Cancel == temp.ShowDialog() ) {
-                return;
+            using( OpenFileDialog temp = new OpenFileDialog() ) {
+                if( DialogResult.Cancel == temp.ShowDialog() ) {
+                    return;
+                }
+                this.appPathTextBox.Text = temp.FileName;
             }
-            this.appPathTextBox.Text = temp.FileName;
         }
 
         private void WirelessSettingsForm_Paint(object sender , PaintEventArgs pa) {
