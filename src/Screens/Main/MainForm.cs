@@ -147,8 +147,10 @@ namespace Screens.Main {
             else { 
                 rect = new Rectangle(0, 207, 102, 22);
             }
+            // The rectangles are in 96 dpi pixels; a VGA screen's higher dpi scales the form and its image up.
+            float scale = this.CurrentAutoScaleDimensions.Height / this.AutoScaleDimensions.Height;
 
-            this.isOverHomePage = rect.Contains(e.X, e.Y);
+            this.isOverHomePage = rect.Contains((int)(e.X / scale), (int)(e.Y / scale));
         }
     }
 }
