@@ -92,26 +92,37 @@ namespace prilaLor.Tests
 		}
 
 		[Fact]
-		public void NoNetworkFound_ScansAgainWhenTheTimerRunsOut()
+		public void NoNetworkFound_OrAFailedScan_ScansAgainWhenTheTimerRunsOut()
 		{
 			using (RadarSession radar = new RadarSession(""))
 			{
 				radar.WaitForStatus("Wifi access points were not found");
 				Timer rescan = Ui.Get<Timer>(radar.Form, "m_RescanTimer");
 				Assert.True(rescan.Enabled);
-				File.WriteAllText(radar.ListFile, "Cafe,-50,\n");
+				File.Delete(radar.ListFile);
 				rescan.Interval = 100;
+				Ui.PumpUntil(delegate { return radar.Log.FindAll(delegate(string line) { return line.Contains("were not found"); }).Count == 2; });
+				File.WriteAllText(radar.ListFile, "Cafe,-50,\n");
 				radar.WaitForStatus("One WiFi access point was found!");
 			}
 		}
 
 		[Fact]
-		public void FailedAddressRenewal_SaysThereIsNoInternetAccess()
+		public void WrongWepKey_FailsTheConnection_AndAFailedAddressRenewalSaysThereIsNoInternetAccess()
 		{
 			using (RadarSession radar = new RadarSession("Locked,-40,0123456789\n"))
 			{
 				RegOptions.WepKey = "9999999999";
 				radar.WaitForStatus("Only weak WiFi signals found");
+				TapBlip(radar, "Locked");
+				radar.WaitForStatus("Could not connect to wifi access point 'Locked'!");
+
+				// The connection drops before the address is renewed.
+				RegOptions.WepKey = "0123456789";
+				Ui.Get<Label>(radar.Form, "lblConnInfo").TextChanged += delegate(object sender, EventArgs e)
+				{
+					if (((Label)sender).Text.Contains("Trying to get internet access")) { WiFiDllWrapper.DisconnectFromNdis(); }
+				};
 				TapBlip(radar, "Locked");
 				radar.WaitForStatus("Could not get internet access from the wireless access point 'Locked'!");
 				Ui.PumpUntil(delegate { return radar.Boxes.Texts.Contains("Can not connect to the internet..."); });

@@ -206,7 +206,11 @@ namespace prilaLor.WiFi
             WiFiDllWrapper.StartScan();
             // Gives the scan time to collect results before the list is read.
             Thread.Sleep(1000 * WiFiAdapter.AP_SCAN_DELAY_SEC);
-            m_pParent.OnAsyncScanCompleted(WiFiDllWrapper.GetAPsList());
+            // A failed list read is reported as a scan that found nothing.
+            List<AccessPoint> lstAPs;
+            try { lstAPs = WiFiDllWrapper.GetAPsList(); }
+            catch (System.Exception) { lstAPs = new List<AccessPoint>(); }
+            m_pParent.OnAsyncScanCompleted(lstAPs);
         }
 
 

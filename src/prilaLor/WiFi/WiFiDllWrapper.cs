@@ -51,8 +51,7 @@ namespace prilaLor.WiFi
 		}
 		public static bool ConnectToAP(int maxWaitTimeSeconds, string ssid, bool isWepEnabled, string wepKey)			
 			{			
-			DllFunctions.ConnectToAP(maxWaitTimeSeconds, ssid, isWepEnabled, wepKey);			
-			return true;			
+			return DllFunctions.ConnectToAP(maxWaitTimeSeconds, ssid, isWepEnabled, wepKey);			
 			}		
 		
 		public static bool RenewIPAddress(int maxWaitTimeSeconds)
