@@ -133,7 +133,7 @@ namespace prilaLor {
             // tbOpenURL
             // 
             this.tbOpenURL.Location = new System.Drawing.Point(46, 110);
-            this.tbOpenURL.MaxLength = 26;
+            this.tbOpenURL.MaxLength = 32767;
             this.tbOpenURL.Name = "tbOpenURL";
             this.tbOpenURL.Size = new System.Drawing.Size(175, 21);
             this.tbOpenURL.TabIndex = 8;
@@ -164,7 +164,7 @@ namespace prilaLor {
             // tbUserApp
             // 
             this.tbUserApp.Location = new System.Drawing.Point(46, 210);
-            this.tbUserApp.MaxLength = 26;
+            this.tbUserApp.MaxLength = 32767;
             this.tbUserApp.Name = "tbUserApp";
             this.tbUserApp.Size = new System.Drawing.Size(153, 21);
             this.tbUserApp.TabIndex = 12;
@@ -338,15 +338,16 @@ namespace prilaLor {
 
 		private void btnChooseApp_Click(object sender, System.EventArgs e)
 		{
-			OpenFileDialog f = new OpenFileDialog();
-            f.Filter = "Applications (*.exe)|*.exe";
+			using (OpenFileDialog f = new OpenFileDialog()) {
+                f.Filter = "Applications (*.exe)|*.exe";
 
-            // Cancelling the dialog leaves the current path unchanged.
-            if (DialogResult.Cancel == f.ShowDialog()) {
-				return;
+                // Cancelling the dialog leaves the current path unchanged.
+                if (DialogResult.Cancel == f.ShowDialog()) {
+					return;
+				}
+
+                tbUserApp.Text = f.FileName;
 			}
-
-            tbUserApp.Text = f.FileName;
 		}
 
         private void frmOptions_Paint(object sender, System.Windows.Forms.PaintEventArgs e)

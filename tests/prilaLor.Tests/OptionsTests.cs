@@ -37,7 +37,9 @@ namespace prilaLor.Tests
 					Ui.Get<TextBox>(form, "tbWepKey").Text = "abcdefghijklmnopqrstuvwxyz";
 					Ui.Get<CheckBox>(form, "cbOpenMSNHotSpot").Checked = true;
 					Ui.Get<CheckBox>(form, "cbRunApplication").Checked = true;
-					Ui.Get<TextBox>(form, "tbUserApp").Text = "mail.exe";
+					Ui.Type(Ui.Get<TextBox>(form, "tbUserApp"), LongPath);
+					Ui.Get<TextBox>(form, "tbOpenURL").Text = "";
+					Ui.Type(Ui.Get<TextBox>(form, "tbOpenURL"), LongUrl);
 					Ui.Get<Button>(form, "btnSave").PerformClick();
 					Assert.True(form.IsDisposed);
 				}
@@ -45,8 +47,8 @@ namespace prilaLor.Tests
 				Assert.Equal("abcdefghijklmnopqrstuvwxyz", RegOptions.WepKey);
 				Assert.True(RegOptions.GetActionState(ActionWhenConnected.OpenHotSpotsPage));
 				Assert.True(RegOptions.GetActionState(ActionWhenConnected.RunApplication));
-				Assert.Equal("mail.exe", RegOptions.GetActionValue(ActionWhenConnected.RunApplication));
-				Assert.Equal("http://a.example/", RegOptions.GetActionValue(ActionWhenConnected.OpenWebPage));
+				Assert.Equal(LongPath, RegOptions.GetActionValue(ActionWhenConnected.RunApplication));
+				Assert.Equal(LongUrl, RegOptions.GetActionValue(ActionWhenConnected.OpenWebPage));
 			}
 			finally
 			{
