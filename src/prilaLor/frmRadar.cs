@@ -450,7 +450,10 @@ namespace prilaLor
 
 		private void frmRadar_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			e.Graphics.DrawImage(m_FormBackground,0,0);
+			if(m_FormBackground != null)
+			{
+				e.Graphics.DrawImage(m_FormBackground,0,0);
+			}
 			
 			System.Drawing.SizeF size = e.Graphics.MeasureString(lblConnInfo.Text, lblConnInfo.Font);
 			System.Drawing.SolidBrush br = new SolidBrush(lblConnInfo.ForeColor);

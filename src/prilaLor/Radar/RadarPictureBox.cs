@@ -423,7 +423,7 @@ namespace prilaLor.Radar
                 uint* pBackSrc = (uint*)((int*)m_bdRadarBackground.Scan0 + y * m_ImageRect.Width);
                 // Reads the screen-sized bitmap at this control's position, stepping by the scale
                 // factor so every second source pixel is taken on VGA.
-                uint* pSrc = (uint*)((int*)bdImage.Scan0 + ((this.Top + y) << m_ScaleCoef) * bm.Width + this.Left);
+                uint* pSrc = (uint*)((int*)bdImage.Scan0 + (this.Top + (y << m_ScaleCoef)) * bm.Width + this.Left);
                 
                 for (int x = 0; x < m_ImageRect.Width; ++x)
                 {
