@@ -207,7 +207,7 @@ namespace prilaLor
 			if(m_FormBackground == null)
 			{
 				BackColor = Color.Gray;
-				picRadar.SetBackgoundColor(this.BackColor);
+				picRadar.SetBackgroundColor(this.BackColor);
 			}
 
 			lblConnInfo.Visible = false;
@@ -498,7 +498,7 @@ namespace prilaLor
 
 			if(m_FormBackground != null)
 			{
-				picRadar.SetBackgoundBitmap(m_FormBackground);
+				picRadar.SetBackgroundBitmap(m_FormBackground);
 			}
 
 			ResumeLayout();

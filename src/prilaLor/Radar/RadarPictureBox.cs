@@ -385,7 +385,7 @@ namespace prilaLor.Radar
             UpdateImage(m_ScanLineAngle);
         }
 
-        public unsafe void SetBackgoundColor(Color clr)
+        public unsafe void SetBackgroundColor(Color clr)
         {
             BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
 
@@ -410,7 +410,7 @@ namespace prilaLor.Radar
             m_Radar.UnlockBits(bdDest);
         }
 
-        public unsafe void SetBackgoundBitmap(Bitmap bm)
+        public unsafe void SetBackgroundBitmap(Bitmap bm)
         {
             BitmapData bdDest = m_Radar.LockBits(m_ImageRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
             BitmapData bdImage = bm.LockBits(new Rectangle(0, 0, bm.Width, bm.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);

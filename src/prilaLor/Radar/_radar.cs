@@ -70,7 +70,7 @@ namespace prilaLor.Radar
         /// Signal at or above this level counts as strong. Example: -75 dBm is weak and shows
         /// yellow, while -70 dBm shows green.
         /// </summary>
-        private const int STRONG_WEEK_dBm_THRESHOLD = -70;
+        private const int STRONG_WEAK_dBm_THRESHOLD = -70;
 		#endregion
 
         public APPoint(prilaLor.WiFi.AccessPoint ap)
@@ -84,7 +84,7 @@ namespace prilaLor.Radar
             if (m_IsEncrypted) {
                 m_PointColor = Color.Red;
             } else {
-                if (m_SignalStrengthdBm < STRONG_WEEK_dBm_THRESHOLD) {
+                if (m_SignalStrengthdBm < STRONG_WEAK_dBm_THRESHOLD) {
                     m_PointColor = Color.Yellow;
                 } else {
                     // Green
