@@ -243,10 +243,10 @@ namespace prilaLor.WiFi
         public void GetIPAddress(AccessPoint ap)
         {
             m_CurrentAP = ap;
-            m_CurrentThread = new Thread(OnAsyncGetIPAddress);
+            m_CurrentThread = new Thread(GetIPAddressAsync);
             m_CurrentThread.Start();
         }
-        public void OnAsyncGetIPAddress()
+        public void GetIPAddressAsync()
         {
             AccessPoint ap = m_CurrentAP;
             bool bRes = WiFiDllWrapper.RenewIPAddress(WiFiAdapter.MAX_WAIT_TIME_FOR_DHCP_RENEWAL_SEC);
