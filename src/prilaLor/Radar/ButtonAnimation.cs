@@ -66,17 +66,15 @@ namespace prilaLor.Radar
 
             byte currOpacity = 0;
 
-            uint tickCount = DllFunctions.GetTickCount();
-
             // Unsigned subtraction stays correct when the tick counter wraps.
-            uint timePassed = tickCount - m_ButtonClickedTime;
+            uint timePassed = DllFunctions.GetTickCount() - m_ButtonClickedTime;
             if (timePassed <= m_ButtonFadeInOut_Duration)
             {
                 currOpacity = (byte)(((double)255) * timePassed / m_ButtonFadeInOut_Duration);
             }
             else if ((timePassed > m_ButtonFadeInOut_Duration) && (timePassed < (m_ButtonFadeInOut_Duration + m_ButtonFullOn_Duration)))
             {
-                currOpacity = (byte)255;
+                currOpacity = 255;
             }
             else if ((timePassed >= (m_ButtonFadeInOut_Duration + m_ButtonFullOn_Duration)) && (timePassed < m_ButtonShow_Duration))
             {
@@ -95,9 +93,9 @@ namespace prilaLor.Radar
 
             for (int y = m_ClickedButton.Top; y < m_ClickedButton.Bottom; y++)
             {
-                uint* pOffMapPt = (uint*)((int*)m_bdOffState.Scan0 + y * m_bdOffState.Width);
-                uint* pOnMapPt = (uint*)((int*)m_bdOnState.Scan0 + y * m_bdOnState.Width);
-                uint* pDestPt = (uint*)((int*)bdDest.Scan0 + y * bdDest.Width);
+                uint* pOffMapPt = (uint*)m_bdOffState.Scan0 + y * m_bdOffState.Width;
+                uint* pOnMapPt = (uint*)m_bdOnState.Scan0 + y * m_bdOnState.Width;
+                uint* pDestPt = (uint*)bdDest.Scan0 + y * bdDest.Width;
 
                 for (int x = m_ClickedButton.Left; x < m_ClickedButton.Right; x++)
                 {
@@ -120,8 +118,7 @@ namespace prilaLor.Radar
                     byte G = (byte)(((currOpacity * (G2 - G1)) >> 8) + G1);
                     byte B = (byte)(((currOpacity * (B2 - B1)) >> 8) + B1);
 
-                    uint res = 0xff000000 | ((uint)R << 16) | ((uint)G << 8) | B;
-                    pDestPt[x] = res;
+                    pDestPt[x] = 0xff000000 | ((uint)R << 16) | ((uint)G << 8) | B;
                 }
             }
 

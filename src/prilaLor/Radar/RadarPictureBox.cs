@@ -212,12 +212,12 @@ namespace prilaLor.Radar
                 // brightness 239; 180 degrees gives 191.
                 quotient *= quotient;
                 
-                byte col = (byte)(((double)255) * (1 - quotient));
+                byte col = (byte)(255 * (1 - quotient));
                 // Scales each channel by col/256; shifting by 8 instead of dividing by 255 darkens
                 // full white slightly, 255 becomes 254.
-                byte B = (byte)(((((int)col) * ((int)apPoint.PointColor.B)) >> 8));
-                byte G = (byte)(((((int)col) * ((int)apPoint.PointColor.G)) >> 8));
-                byte R = (byte)(((((int)col) * ((int)apPoint.PointColor.R)) >> 8));
+                byte B = (byte)((col * apPoint.PointColor.B) >> 8);
+                byte G = (byte)((col * apPoint.PointColor.G) >> 8);
+                byte R = (byte)((col * apPoint.PointColor.R) >> 8);
                 
                 // Packs to 32-bit RGB: blue in the low byte, then green, then red, and an opaque alpha.
                 uint clr = 0xff000000 | ((uint)R << 16) | ((uint)G << 8) | B;
@@ -226,9 +226,9 @@ namespace prilaLor.Radar
                 {
                     // Row offset uses Width in 32-bit pixels, assuming the stride equals Width*4
                     // with no padding.
-                    uint* pDest = (uint*)((int*)bdDest.Scan0 +
+                    uint* pDest = (uint*)bdDest.Scan0 +
                         (apPoint.Bounds.Top + y) * bdDest.Width +
-                        apPoint.Bounds.Left);
+                        apPoint.Bounds.Left;
                                         
                     for (int x = 0; x < apPoint.Bounds.Width; ++x)
                     {
@@ -396,7 +396,7 @@ namespace prilaLor.Radar
 
             for (int y = 0; y < m_ImageRect.Height; ++y)
             {
-                uint* pDest = (uint*)((int*)bdDest.Scan0 + y * m_ImageRect.Width);
+                uint* pDest = (uint*)bdDest.Scan0 + y * m_ImageRect.Width;
                 
                 for (int x = 0; x < m_ImageRect.Width; ++x)
                 {
@@ -419,11 +419,11 @@ namespace prilaLor.Radar
             
             for (int y = 0; y < m_ImageRect.Height; ++y)
             {
-                uint* pDest = (uint*)((int*)bdDest.Scan0 + y * m_ImageRect.Width);
-                uint* pBackSrc = (uint*)((int*)m_bdRadarBackground.Scan0 + y * m_ImageRect.Width);
+                uint* pDest = (uint*)bdDest.Scan0 + y * m_ImageRect.Width;
+                uint* pBackSrc = (uint*)m_bdRadarBackground.Scan0 + y * m_ImageRect.Width;
                 // Reads the screen-sized bitmap at this control's position, stepping by the scale
                 // factor so every second source pixel is taken on VGA.
-                uint* pSrc = (uint*)((int*)bdImage.Scan0 + (this.Top + (y << m_ScaleCoef)) * bm.Width + this.Left);
+                uint* pSrc = (uint*)bdImage.Scan0 + (this.Top + (y << m_ScaleCoef)) * bm.Width + this.Left;
                 
                 for (int x = 0; x < m_ImageRect.Width; ++x)
                 {
