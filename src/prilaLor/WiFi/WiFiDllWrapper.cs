@@ -61,9 +61,8 @@ namespace prilaLor.WiFi
 		public static System.Collections.Generic.List<AccessPoint> GetAPsList()		
 		{	
 			int				foundAPs = 0;			
-			int				maxAPs = MAX_AP;	
 			APInfo[]		aAPs = new APInfo[MAX_AP];			
-			if(false == DllFunctions.GetAPsList(aAPs, maxAPs, ref foundAPs))			
+			if(false == DllFunctions.GetAPsList(aAPs, MAX_AP, ref foundAPs))			
 				{				
 				throw new Exception("AP scan failed!");		
 				}		
