@@ -161,8 +161,7 @@ namespace prilaLor.Radar
                 int indx = rnd.Next(0, lstAvailPoints.Count);
                 while (alreadySetIndexes.Contains(indx)) { indx = rnd.Next(0, lstAvailPoints.Count); }
 
-                Point pt = lstAvailPoints[indx];
-                int x = pt.X;
+                int x = lstAvailPoints[indx].X;
                 int y = lstAvailPoints[indx].Y;
                 int r, phi;
                 // Same centre (85,85) and angle formula as the generator, so phi lines up with the
